@@ -1,0 +1,101 @@
+using PewEngine;
+using System;
+using Ralvero.Common;
+using Ralvero.Common.Asset;
+using Microsoft.Xna.Framework;
+using PewEngine.Universe;
+
+namespace PewPew
+{
+    /// <summary>
+    /// Copies the static map, sector and name settings into Galaxy and marks it initialized. Also
+    /// loads sprites for planets and stars by type.
+    /// </summary>
+    public static class InitializeGalaxy
+    {
+        private static Point UnitedFederatedForcesHomeSector;
+        private static Point ConfederateStatesHomeSector;
+        private static Point FreeRepublicHomeSector;
+        private static Point[] HomeSectors;
+        private static int SectorWidthPixels;
+
+        private static string[] NameParts;
+
+        #region Galaxy Maps
+
+        private static int[] smallGalaxy;
+
+        private static int[] galaxy;
+        #endregion
+
+        public static void Initialize()
+        {
+            Galaxy.GalaxyMap = galaxy;
+            Galaxy.NameParts = NameParts;
+            Galaxy.SectorWidthPixels = SectorWidthPixels;
+            Galaxy.HomeSectors = HomeSectors;
+            Galaxy.IsInitialized = true;
+        }
+
+        /// <summary>
+        /// Asteroids share one sprite set whatever their size. Other planets load
+        /// "&lt;type&gt;&lt;size&gt;", with Carboniferous drawn using the Terran assets.
+        /// </summary>
+        public static void LoadContent(this Planet planet, SessionContext context)
+        {
+            if (planet.Size != PlanetarySize.Asteroid)
+            {
+                string type = planet.PlanetaryType == PlanetaryBody.Carboniferous
+                                  ? "Terran"
+                                  : planet.PlanetaryType.ToString();
+                
+                planet.Sprites = new Asset<AnimationSet>();
+                // Cloned because the content manager returns one shared instance per asset.
+                // Queuing animations on that instance would affect every planet of the same kind.
+                planet.Sprites.AssetContainer = 
+                    context.Content.Load<AnimationSet>("AnimationSets\\Planets\\" +
+                     type + planet.Size).Clone() as AnimationSet;
+                planet.Sprites.AssetContainer.QueueAnimation("Sprite");
+            }
+            else
+            {
+                planet.Sprites = new Asset<AnimationSet>();
+                planet.Sprites.AssetContainer = context.Content.Load<AnimationSet>(
+                    "AnimationSets\\Planets\\Asteroid").Clone() as AnimationSet;
+                planet.Sprites.AssetContainer.QueueAnimation("Sprite");
+            }
+            
+        }
+
+        public static void LoadContent(this Star star, SessionContext context)
+        {
+            StarClassification classes;
+
+            // Black holes always use the minimum-temperature asset of their class, so Temperature
+            // is ignored for them.
+            if (star.Type == PewEngine.Universe.StarClass.Black_Hole)
+            {
+                classes = StarClassification.GetStarTypeClassification(star.Type);
+                star.Sprites = new Asset<AnimationSet>();
+                star.Sprites.AssetContainer = context.Content.Load<AnimationSet>("AnimationSets\\Stars\\" +
+                                                                                  classes.TempMin + "K-" + classes.Type).Clone() as AnimationSet;
+                star.Sprites.AssetContainer.QueueAnimation("Default");
+                return;
+            }
+
+            classes = StarClassification.GetStarTypeClassification(star.Type);
+            int max = classes.TempMax;
+            int min = classes.TempMin;
+            // Half the width of the class range, not its mean. Example: a 3000–5000 K class gives
+            // 1000, so temperatures above 4000 pick the 5000 K sprite and 4000 or below pick the
+            // 3000 K one.
+            int average = ((max - min) / 2);
+            int temp = star.Temperature > (min + average) ? max : min;
+
+            star.Sprites = new Asset<AnimationSet>();
+            star.Sprites.AssetContainer = context.Content.Load<AnimationSet>("AnimationSets\\Stars\\" +
+                                                                              temp + "K-" + classes.Type).Clone() as AnimationSet;
+            star.Sprites.AssetContainer.QueueAnimation("Default");
+        }
+    }
+}
