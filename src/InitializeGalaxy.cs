@@ -13,19 +13,29 @@ namespace PewPew
     /// </summary>
     public static class InitializeGalaxy
     {
-        private static Point UnitedFederatedForcesHomeSector;
-        private static Point ConfederateStatesHomeSector;
-        private static Point FreeRepublicHomeSector;
-        private static Point[] HomeSectors;
-        private static int SectorWidthPixels;
+        private static Point UnitedFederatedForcesHomeSector = new Point(1951, 2081);
+        private static Point ConfederateStatesHomeSector = new Point(1956, 2083);
+        private static Point FreeRepublicHomeSector = new Point(1953, 2086);
+        private static Point[] HomeSectors = { UnitedFederatedForcesHomeSector, ConfederateStatesHomeSector, FreeRepublicHomeSector };
+        private static int SectorWidthPixels = 200;
 
-        private static string[] NameParts;
+        private static string[] NameParts = { "al", "be", "cor", "da", "el", "fa", "gor", "ha", "is", "ka", "lan", "mir", "nor", "or", "pa", "ris", "sol", "ta", "ur", "vel", "xen", "zan" };
 
         #region Galaxy Maps
 
         private static int[] smallGalaxy;
 
-        private static int[] galaxy;
+        private static int[] galaxy =
+        {
+            2, 3, 1, 4, 2, 0, 3, 2,
+            3, 4, 5, 3, 2, 4, 1, 3,
+            1, 2, 3, 5, 4, 2, 3, 1,
+            4, 3, 2, 4, 3, 5, 2, 2,
+            2, 5, 3, 2, 1, 3, 4, 3,
+            3, 1, 4, 3, 5, 2, 3, 4,
+            0, 3, 2, 4, 3, 4, 2, 1,
+            2, 4, 3, 1, 2, 3, 5, 3
+        };
         #endregion
 
         public static void Initialize()

@@ -10,13 +10,13 @@ namespace PewPew
     /// <summary>
     /// This is the main type for your game
     /// </summary>
-    public class PewPew : Game
+    public class PewPewGame : Game
     {
         GraphicsDeviceManager graphics;
 		private SessionContext sessionContext;
         private ScreenManager screenManager;
 
-        public PewPew()
+        public PewPewGame()
         {
 			// Switch to the reference device when the adapter lacks HiDef. This must be set before
 			// the GraphicsDeviceManager below creates the device.

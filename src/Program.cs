@@ -11,7 +11,7 @@ namespace PewPew
             try
             {
                 // The game is disposed before the catch block runs, whether Run returns or throws.
-                using (PewPew game = new PewPew())
+                using (PewPewGame game = new PewPewGame())
                 {
                     game.Run();
                 }
@@ -19,7 +19,7 @@ namespace PewPew
             catch (Exception exception)
             {
                 string directory = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create);
-                directory = directory + @"\PewPew";
+                directory = Path.Combine(directory, "PewPew");
                 const string filename = "PewPew.txt";
                 // Null parts such as a missing InnerException become empty text.
                 string errorlog =
@@ -52,7 +52,7 @@ namespace PewPew
                 // Only the time of day goes in the name: a crash at 14:03:07 gives
                 // "140307-PewPew.txt". A crash at the same second on another day overwrites that
                 // file.
-                string path = directory + @"\" + DateTime.Now.ToString("HHmmss-") + filename;
+                string path = Path.Combine(directory, DateTime.Now.ToString("HHmmss-") + filename);
 
                 // The box blocks until closed, so the log is written only afterwards. The path is
                 // shown first, so it is reported even if the write then throws.

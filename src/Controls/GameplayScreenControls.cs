@@ -3,8 +3,8 @@ using PewEngine.Ships;
 using PewPew.Screens;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework;
-using Aarebrot.Common;
-using PewEngine.Galaxy;
+using Ralvero.Common;
+using static PewEngine.Galaxy;
 using PewEngine.Universe;
 
 namespace PewPew.Controls

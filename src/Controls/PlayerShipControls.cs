@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using PewEngine.Ships;
 using Microsoft.Xna.Framework.Input;
-using Aarebrot.Common;
+using Ralvero.Common;
 using Microsoft.Xna.Framework;
 using PewEngine.Computers;
 using PewEngine.Modules.Equipment;

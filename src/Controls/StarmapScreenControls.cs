@@ -5,8 +5,7 @@ using PewEngine.Ships;
 using PewPew.Screens;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework;
-using Aarebrot.Common;
-using PewEngine.Galaxy;
+using Ralvero.Common;
 using PewEngine.Universe;
 using PewEngine.Computers;
 

@@ -7,7 +7,7 @@ using Ralvero.Common.UI;
 using Microsoft.Xna.Framework.Graphics;
 using PewPew.Screens;
 using PewPew.Resources;
-using PewEngine.Galaxy;
+using static PewEngine.Galaxy;
 using PewEngine.Modules.Equipment;
 
 namespace PewPew.Guis {

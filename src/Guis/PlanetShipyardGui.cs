@@ -8,9 +8,9 @@ namespace PewPew.Guis {
 	using Ralvero.Common.UI;
 	using Microsoft.Xna.Framework;
 	using Microsoft.Xna.Framework.Graphics;
-	using PewEngine;
+	using IStoreItem = PewEngine.Store.IStoreItem;
 	using PewEngine.Computers;
-	using PewEngine.Galaxy;
+	using static PewEngine.Galaxy;
 	using PewEngine.Modules;
 	using PewEngine.Ships;
 	using PewPew.Controls;

@@ -1,3 +1,4 @@
+using Ralvero.Common;
 using Ralvero.Common.Asset;
 using Ralvero.Common.UI;
 using Microsoft.Xna.Framework;

@@ -1,8 +1,7 @@
 using System;
-using Aarebrot.Common.UI;
-using Aarebrot.Common;
-using Aarebrot.Common.Asset;
-using PewEngine.Galaxy.Sectors;
+using Ralvero.Common.UI;
+using Ralvero.Common;
+using Ralvero.Common.Asset;
 using PewEngine.Universe.Economy;
 using PewPew.Screens;
 
@@ -119,7 +118,7 @@ namespace PewPew.Guis
                 label.Text = PewEngine.Galaxy.Level.PlayerShip.GetGoodsCargoAmount(goods).ToString();
         }
 
-        public override void Update(Aarebrot.Common.UpdateContext context)
+        public override void Update(Ralvero.Common.UpdateContext context)
         {
             base.Update(context);
             // The list is updated explicitly here, next to the base update.

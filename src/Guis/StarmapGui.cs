@@ -1,10 +1,9 @@
 using System;
 using System.Linq;
 using System.Text;
-using Aarebrot.Common;
-using Aarebrot.Common.UI;
-using PewEngine.Galaxy.Sectors;
-using Aarebrot.Common.Asset;
+using Ralvero.Common;
+using Ralvero.Common.UI;
+using Ralvero.Common.Asset;
 using PewPew.Screens;
 using PewEngine.Universe;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
@@ -12,8 +11,6 @@ using PewEngine;
 using Ralvero.Common.UI;
 using PewEngine.Scenery;
 using Ralvero.Common.Asset;
-using Ralvero.Common.Particle;
-using PewEngine.Weather;
 using PewEngine.Universe;
 using PewPew.Guis;
 
