@@ -77,8 +77,9 @@ namespace Ralvero.Common.UI
             if (Font != null && !string.IsNullOrEmpty(Text))
             {
                 Vector2 size = Size;
-                context.SpriteBatch.Draw(context.Pixel, new Rectangle((int)Position.X, (int)Position.Y, (int)size.X, (int)size.Y), BackColor);
-                context.SpriteBatch.DrawString(Font, Text, Position, ForeColor);
+                // Behind the text in a batch sorted back to front as well as in one drawn in order.
+                context.SpriteBatch.Draw(context.Pixel, new Rectangle((int)Position.X, (int)Position.Y, (int)size.X, (int)size.Y), null, BackColor, 0f, Vector2.Zero, SpriteEffects.None, 1f);
+                context.SpriteBatch.DrawString(Font, Text, Position, ForeColor, 0f, Vector2.Zero, 1f, SpriteEffects.None, 0f);
             }
         }
     }

@@ -62,12 +62,12 @@ namespace PewPew.Tests
         }
 
         /// <summary>
-        /// Presses the key for a frame and releases it.
+        /// Presses the key for a frame, releases it, and lets the screens settle.
         /// </summary>
         public void Press(Keys key)
         {
             Hold(key, 1);
-            Step();
+            Step(2);
         }
 
         public void Click(Vector2 position)
@@ -85,6 +85,14 @@ namespace PewPew.Tests
         {
             Press(ship);
             StepUntil(() => Screen<Screens.GameplayScreen>() != null && Screens.GetScreens().Count == 2);
+        }
+
+        /// <summary>
+        /// A private field of a screen or GUI, as the player sees it drawn.
+        /// </summary>
+        public static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
         }
 
         public void Dispose()

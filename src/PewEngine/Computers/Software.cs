@@ -121,7 +121,7 @@ namespace PewEngine.Computers
             Texture2D pixel = context.Pixel;
             Viewport viewport = context.GraphicsDevice.Viewport;
             Vector2 centre = new Vector2(viewport.Width - RadarSize / 2 - 16, viewport.Height - RadarSize / 2 - 16);
-            context.SpriteBatch.Draw(pixel, new Rectangle((int)centre.X - RadarSize / 2, (int)centre.Y - RadarSize / 2, RadarSize, RadarSize), new Color(0, 60, 0, 160));
+            context.SpriteBatch.Draw(pixel, new Rectangle((int)centre.X - RadarSize / 2, (int)centre.Y - RadarSize / 2, RadarSize, RadarSize), null, new Color(0, 60, 0, 160), 0f, Vector2.Zero, SpriteEffects.None, 1f);
             context.SpriteBatch.Draw(pixel, new Rectangle((int)centre.X - 2, (int)centre.Y - 2, 4, 4), Color.White);
             foreach (Ship other in Galaxy.Level.GetShipsInPlay().FindAll(other => other != ship && Vector2.Distance(other.Position, ship.Position) <= Range))
             {
