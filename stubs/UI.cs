@@ -27,6 +27,11 @@ namespace Ralvero.Common.UI
 
     public class VisibleControl
     {
+        public VisibleControl()
+        {
+            Visible = true;
+        }
+
         public string Name { get; set; }
         public bool Visible { get; set; }
         public virtual Vector2 Position { get; set; }
