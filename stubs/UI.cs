@@ -90,7 +90,7 @@ namespace Ralvero.Common.UI
     }
 
     /// <summary>
-    /// A label whose SetText breaks the text between words so no line is wider than the width.
+    /// A label whose text is drawn wrapped word by word to its width.
     /// </summary>
     public class WrapLabel : Label
     {
@@ -103,11 +103,22 @@ namespace Ralvero.Common.UI
 
         public void SetText(string text)
         {
-            if (text == null || Font == null)
+            Text = text;
+        }
+
+        public override void Draw(DrawContext context)
+        {
+            string text = Text;
+            if (text != null && Font != null)
             {
-                Text = text;
-                return;
+                Text = Wrap(text);
             }
+            base.Draw(context);
+            Text = text;
+        }
+
+        private string Wrap(string text)
+        {
             StringBuilder wrapped = new StringBuilder();
             string[] lines = text.Replace("\r\n", "\n").Split('\n');
             for (int i = 0; i < lines.Length; i++)
@@ -132,16 +143,10 @@ namespace Ralvero.Common.UI
                 }
                 wrapped.Append(line);
             }
-            Text = wrapped.ToString();
+            return wrapped.ToString();
         }
     }
 
-    /// <summary>
-    /// A sprite centred on Position, with its text centred on it. OnClicked is raised when the
-    /// left mouse button is released over the sprite; the button judges the release from the
-    /// state it saw on its own last update, so updating it twice a frame clicks it only once.
-    /// Position is the sprite's own Position, so moving either moves both.
-    /// </summary>
     public class Button : Label
     {
         private readonly Sprite sprite;

@@ -25,5 +25,17 @@ namespace PewPew.Tests
                 Assert.Equal(system.Star.Satellites.Select(planet => planet.DisplayName), scene.Planets.Select(planet => planet.DisplayName));
             }
         }
+
+        [Fact]
+        public void ASectorAlwaysHoldsTheSystemsItsMapGivesAndNoneOffTheMap()
+        {
+            InitializeGalaxy.Initialize();
+            Sector start = new Sector(new Point(1952, 2081));
+            string[] systems = start.GetAllSystems().Select(system => system.Star.Name + system.Position).ToArray();
+            Assert.Equal(5, systems.Length);
+            Assert.Equal(systems, new Sector(new Point(1952, 2081)).GetAllSystems().Select(system => system.Star.Name + system.Position));
+            Assert.Equal(start, new Sector(new Point(1952, 2081)));
+            Assert.Empty(new Sector(new Point(1952, 2079)).GetAllSystems());
+        }
     }
 }
