@@ -62,9 +62,11 @@ namespace Ralvero.Common
 
         public bool CollidesWith(Actor other, CollisionAccuracy accuracy, out Vector2 point)
         {
-            Rectangle overlap = Rectangle.Intersect(Bounds, other.Bounds);
+            Rectangle bounds = Bounds;
+            Rectangle otherBounds = other.Bounds;
+            Rectangle overlap = Rectangle.Intersect(bounds, otherBounds);
             point = new Vector2(overlap.Center.X, overlap.Center.Y);
-            return Bounds.Intersects(other.Bounds);
+            return bounds.Intersects(otherBounds);
         }
 
         public abstract object Clone();

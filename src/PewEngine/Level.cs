@@ -52,11 +52,12 @@ namespace PewEngine
             Scene.Update(context);
             PlayerShip.Update(context);
             ShipPool.GetEnabledActors<Ship>().ForEach(ship => ship.Update(context));
+            List<Ship> ships = GetShipsInPlay();
             foreach (Projectile projectile in ProjectilePool.GetEnabledActors<Projectile>())
             {
                 projectile.Update(context);
                 Vector2 point;
-                Ship hit = GetShipsInPlay().Find(ship => ship != projectile.Owner && projectile.CollidesWith(ship, CollisionAccuracy.AABB, out point));
+                Ship hit = ships.Find(ship => ship.Enabled && ship != projectile.Owner && projectile.CollidesWith(ship, CollisionAccuracy.AABB, out point));
                 if (projectile.Enabled && hit != null)
                 {
                     projectile.Enabled = false;

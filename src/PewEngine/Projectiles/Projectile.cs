@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
@@ -77,7 +78,7 @@ namespace PewEngine.Projectiles
         /// <summary>
         /// The other ships in play in front of the projectile.
         /// </summary>
-        protected System.Collections.Generic.IEnumerable<Ship> ShipsAhead()
+        protected IEnumerable<Ship> ShipsAhead()
         {
             return Galaxy.Level.GetShipsInPlay().Where(ship => ship != Owner && Vector2.Dot(ship.Position - Position, Direction) > 0);
         }

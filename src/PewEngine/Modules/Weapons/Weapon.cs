@@ -70,16 +70,15 @@ namespace PewEngine.Modules.Weapons
         public void Fire()
         {
             Ship ship = ParentShip;
-            if (cooldown > 0 || !CanFire || ship.PowerAvailable < PowerUsage)
+            if (cooldown > 0 || !CanFire)
             {
                 return;
             }
             Projectile shot = Galaxy.Level.ProjectilePool.GetFirstAvailableActor<Projectile>(ShotName);
-            if (shot == null)
+            if (shot == null || !ship.UsePower(PowerUsage))
             {
                 return;
             }
-            ship.UsePower(PowerUsage);
             TakeShot();
             cooldown = 1000.0 / RateOfFire;
             shot.Launch(ship, ship.GetMountPosition(ParentMount));
