@@ -301,20 +301,21 @@ namespace PewPew.Guis
 					foreach (var wpn in availableWeapons)
 					{
 						// Only the first matching weapon with AmmoAvailable above zero is filled,
-						// because of the break. Inside the loop money must stay strictly above the
-						// price, which is stricter than the >= test above.
-						if (wpn.AmmoAvailable > 0  && Level.PlayerShip.Controller.Monies > projectile.Price)
+						// because of the break.
+						if (wpn.AmmoAvailable > 0  && Level.PlayerShip.Controller.Monies >= projectile.Price)
 						{
 							int soldInGroupsOf = projectile.SoldInGroupsOf;
-							// Up to SoldInGroupsOf loads are tried, each charged at the full
+							// The price is for the whole group, so each round costs its share.
+							float roundPrice = (float) projectile.Price / soldInGroupsOf;
+							// Up to SoldInGroupsOf loads are tried, each charged at the round
 							// price. A failed load costs nothing but still uses up one unit of the
 							// group.
-							while (wpn.AmmoAvailable > 0  && soldInGroupsOf > 0 && Level.PlayerShip.Controller.Monies > projectile.Price)
+							while (wpn.AmmoAvailable > 0  && soldInGroupsOf > 0 && Level.PlayerShip.Controller.Monies >= roundPrice)
 							{
 								var amountLoaded = wpn.LoadAmmo(projectile);
 								if (amountLoaded)
 								{
-									Level.PlayerShip.Controller.Monies -= projectile.Price;
+									Level.PlayerShip.Controller.Monies -= roundPrice;
 								}
 								soldInGroupsOf--;
 							}

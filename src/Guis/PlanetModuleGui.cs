@@ -243,6 +243,7 @@ namespace PewPew.Guis
 
 						mpBtn.OnClicked += mountPoint_OnClicked;
 						mpBtn.Visible = true;
+						this.VisibleControls.Add(new Label() { Font = SessionContext.Fonts[Resources.Main.Font_Small_Name], BackColor = Color.Black, ForeColor = Color.Orange, Text = string.Empty, Tag = mp, Visible = false, Name = "AmmoRemaining-" + Level.PlayerShip.MountPoints.IndexOf(mp) });
 						this.VisibleControls.Add(mpBtn);
 					}
 				}

@@ -207,17 +207,19 @@ namespace PewPew.Guis {
 		}
 
 		/// <summary>
-		/// Only the preview sprite is cleared, so Draw skips the ship preview; shipToBuy is kept,
-		/// and Purchase still works after a reset.
+		/// The preview sprite and the selection are cleared, so Draw skips the ship preview and
+		/// Purchase does nothing until a ship icon is clicked again.
 		/// </summary>
 		public override void Reset() {
 			this.shipSprite = null;
+			this.shipToBuy = null;
 			this.descriptionLabel.Text = this.DefaultDescriptionText;
 		}
 
 		/// <summary>
 		/// Swaps the player's ship for the previewed one. Nothing is bought until a ship icon has
-		/// been clicked, since shipToBuy stays null until then.
+		/// been clicked, since shipToBuy stays null until then, nor while the trade-in price is
+		/// above the player's monies.
 		/// </summary>
 		void buyButton_OnClicked(object sender, EventArgs e) {
 			if (this.shipToBuy == null) {
@@ -229,6 +231,9 @@ namespace PewPew.Guis {
 			var oldShip = Level.PlayerShip;
 			var currentMonies = oldShip.Controller.Monies;
 			var tradeInPrice = this.GetTradeInPrice(this.shipToBuy); 
+			if (tradeInPrice > currentMonies) {
+				return;
+			}
 
 			// The old ship loses its controller before being stripped; monies were already
 			// captured above.
@@ -246,8 +251,8 @@ namespace PewPew.Guis {
 			// Monies lives on the controller.
 			Level.PlayerShip.AttachHumanController(new PlayerShipControls(this.shipToBuy));
 			
-			// The trade-in price is subtracted even if it exceeds current monies, so monies can go
-			// negative.
+			// The trade-in price was checked against current monies above, so monies stay at or
+			// above zero.
 			Level.PlayerShip.Controller.Monies = (float) (currentMonies - tradeInPrice);
 			Level.PlayerShip.Location = oldShip.Location;
 			// Every bought ship is given these two programs, even though the old ship's software

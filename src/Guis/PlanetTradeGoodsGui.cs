@@ -64,7 +64,7 @@ namespace PewPew.Guis
                 // Both buttons carry the goods name as their Name. The click handlers resolve the
                 // goods from it, so it must match what TradeGoods.GetGoodsByName accepts.
                 Button buyLabel = new Button(sessionContext.Content.Load<Sprite>("Sprites\\UI\\ButtonBuy").Clone() as Sprite, string.Empty, SessionContext.Fonts[PewPew.Resources.Main.Font_Small_Name], null, null, null) { Name = item.Name, BackColor = Microsoft.Xna.Framework.Color.Black, ForeColor = Microsoft.Xna.Framework.Color.White, Visible = true };
-                Button sellLabel = new Button(sessionContext.Content.Load<Sprite>("Sprites\\UI\\ButtonBuy").Clone() as Sprite, string.Empty, SessionContext.Fonts[PewPew.Resources.Main.Font_Small_Name], null, null, null) { Name = item.Name, BackColor = Microsoft.Xna.Framework.Color.Black, ForeColor = Microsoft.Xna.Framework.Color.White, Visible = true };
+                Button sellLabel = new Button(sessionContext.Content.Load<Sprite>("Sprites\\UI\\ButtonBuy").Clone() as Sprite, "Sell", SessionContext.Fonts[PewPew.Resources.Main.Font_Small_Name], null, null, null) { Name = item.Name, BackColor = Microsoft.Xna.Framework.Color.Black, ForeColor = Microsoft.Xna.Framework.Color.White, Visible = true };
 
                 buyLabel.OnClicked += new EventHandler<EventArgs>(buyButton_OnClicked);
                 sellLabel.OnClicked += new EventHandler<EventArgs>(sellButton_OnClicked);

@@ -214,10 +214,9 @@ namespace PewPew.Screens
                 }
                 // Detects the current sector based on where the camera is
                 Vector2 cameraLocation = Camera.ScreenToWorld(new Vector2(context.GraphicsDevice.Viewport.Width / 2, context.GraphicsDevice.Viewport.Height / 2), Vector2.One);
-                // Integer division truncates toward zero, so the world positions just left of or
-                // above zero fall into sector 0 as well as those just right of or below it; with a
-                // width of 100, -50 and 50 both give 0.
-                Sector newCurrentSector = new Sector(new Point(((int)cameraLocation.X / Galaxy.SectorWidthPixels), ((int)cameraLocation.Y / Galaxy.SectorWidthPixels)));
+                // The division is floored, as the grid is drawn: with a width of 100, -50 gives
+                // sector -1 and 50 gives sector 0.
+                Sector newCurrentSector = new Sector(new Point((int)Math.Floor(cameraLocation.X / Galaxy.SectorWidthPixels), (int)Math.Floor(cameraLocation.Y / Galaxy.SectorWidthPixels)));
                 // The block is rebuilt only when the view centre crosses into a different sector.
                 if (!this.CurrentSector.Equals(newCurrentSector))
                 {

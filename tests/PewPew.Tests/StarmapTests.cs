@@ -60,6 +60,9 @@ namespace PewPew.Tests
 
                 game.Press(Keys.Escape);
                 Assert.Null(game.Screen<StarSystemInfoScreen>());
+                map.Camera.LookAt(new Vector2(-1, -1));
+                game.Step();
+                Assert.Equal(new Point(-1, -1), map.CurrentSector.Coordinates);
                 game.Press(Keys.Escape);
                 Assert.Null(game.Screen<StarmapScreen>());
             }

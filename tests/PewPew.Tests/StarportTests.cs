@@ -80,14 +80,14 @@ namespace PewPew.Tests
                 Button rounds = GameDriver.Field<ListControl>(depot, "listControl").Controls.OfType<Button>().Single(button => button.Name == "ButtonStandard Round (AP)");
                 ClickTwice(game, rounds);
                 Assert.Equal(50, vulcan.AmmoLoaded);
-                Assert.Equal(10000 - 50 * 2, ship.Controller.Monies);
+                Assert.Equal(10000 - 100, ship.Controller.Monies);
                 game.Step();
                 Assert.Equal("50/200", depot.VisibleControls.OfType<Label>().Single(label => label.Tag == ship.MountPoints[0] && !(label is Button)).Text);
 
-                ship.Controller.Monies = 5;
+                ship.Controller.Monies = 100;
                 game.Click(rounds.Position);
-                Assert.Equal(52, vulcan.AmmoLoaded);
-                Assert.Equal(1, ship.Controller.Monies);
+                Assert.Equal(100, vulcan.AmmoLoaded);
+                Assert.Equal(0, ship.Controller.Monies);
             }
         }
 
@@ -134,15 +134,24 @@ namespace PewPew.Tests
                 int mako = rows.FindIndex(control => control.Name == "ButtonMako Mk I");
                 float tradeIn = float.Parse(((Label)rows[mako + 2]).Text, NumberStyles.Number, CultureInfo.CurrentCulture);
                 game.Click(rows[mako].Position);
-                game.Click(shipyard.VisibleControls.Single(control => control.Name == "PurchaseShip").Position);
+                VisibleControl purchase = shipyard.VisibleControls.Single(control => control.Name == "PurchaseShip");
+                ship.Controller.Monies = tradeIn - 1;
+                game.Click(purchase.Position);
+                Assert.Same(ship, Galaxy.Level.PlayerShip);
+                Assert.Equal(tradeIn - 1, ship.Controller.Monies);
+                ship.Controller.Monies = tradeIn + 10000;
+                game.Click(purchase.Position);
 
                 Ship bought = Galaxy.Level.PlayerShip;
                 Assert.Equal("Mako Mk I", bought.Name);
-                Assert.Equal(10000 - tradeIn, bought.Controller.Monies, 0);
+                Assert.Equal(10000, bought.Controller.Monies, 0);
                 Assert.Same(ship.Location, bought.Location);
                 Assert.Equal(2, bought.Computer.GetInstalledSoftware().Count);
                 Assert.True(port.guis[0].Enabled);
-
+                Open<PlanetShipyardGui>(game, port, "ShipyardBuyButton");
+                game.Click(purchase.Position);
+                Assert.Equal(10000, bought.Controller.Monies, 0);
+                game.Press(Keys.Escape);
                 game.Press(Keys.Escape);
                 float angle = bought.Angle;
                 game.Hold(Keys.Right, 10);

@@ -139,7 +139,7 @@ namespace PewEngine.Projectiles
             {
                 return Name + Environment.NewLine + Environment.NewLine + "Damage: " + Damage + Environment.NewLine
                     + "Speed: " + Speed + Environment.NewLine + "Range: " + Range + Environment.NewLine
-                    + "Sold in groups of " + SoldInGroupsOf + Environment.NewLine + "Price: " + Price.ToString("N0") + " a round"
+                    + "Sold in groups of " + SoldInGroupsOf + Environment.NewLine + "Price: " + Price.ToString("N0") + " a group"
                     + Environment.NewLine + Environment.NewLine + Description;
             }
         }
