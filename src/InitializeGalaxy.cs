@@ -79,32 +79,32 @@ namespace PewPew
 
         public static void LoadContent(this Star star, SessionContext context)
         {
-            StarClassification classes;
+            StarClassification classification;
 
             // Black holes always use the minimum-temperature asset of their class, so Temperature
             // is ignored for them.
             if (star.Type == PewEngine.Universe.StarClass.Black_Hole)
             {
-                classes = StarClassification.GetStarTypeClassification(star.Type);
+                classification = StarClassification.GetStarTypeClassification(star.Type);
                 star.Sprites = new Asset<AnimationSet>();
                 star.Sprites.AssetContainer = context.Content.Load<AnimationSet>("AnimationSets\\Stars\\" +
-                                                                                  classes.TempMin + "K-" + classes.Type).Clone() as AnimationSet;
+                                                                                  classification.TempMin + "K-" + classification.Type).Clone() as AnimationSet;
                 star.Sprites.AssetContainer.QueueAnimation("Default");
                 return;
             }
 
-            classes = StarClassification.GetStarTypeClassification(star.Type);
-            int max = classes.TempMax;
-            int min = classes.TempMin;
+            classification = StarClassification.GetStarTypeClassification(star.Type);
+            int max = classification.TempMax;
+            int min = classification.TempMin;
             // Half the width of the class range, not its mean. Example: a 3000–5000 K class gives
             // 1000, so temperatures above 4000 pick the 5000 K sprite and 4000 or below pick the
             // 3000 K one.
-            int average = ((max - min) / 2);
-            int temp = star.Temperature > (min + average) ? max : min;
+            int halfRange = (max - min) / 2;
+            int spriteTemperature = star.Temperature > (min + halfRange) ? max : min;
 
             star.Sprites = new Asset<AnimationSet>();
             star.Sprites.AssetContainer = context.Content.Load<AnimationSet>("AnimationSets\\Stars\\" +
-                                                                              temp + "K-" + classes.Type).Clone() as AnimationSet;
+                                                                              spriteTemperature + "K-" + classification.Type).Clone() as AnimationSet;
             star.Sprites.AssetContainer.QueueAnimation("Default");
         }
     }

@@ -97,43 +97,43 @@ namespace PewPew.Guis {
 
 			// Controls are looked up by Name each frame, so these strings must match the names
 			// given in the constructor.
-			Label labelP = this.VisibleControls.First(item => item.Name == "Energy") as Label;
-			labelP.Text = "Energy: " + Level.PlayerShip.PowerAvailable.ToString(",0");
+			Label energyLabel = this.VisibleControls.First(item => item.Name == "Energy") as Label;
+			energyLabel.Text = "Energy: " + Level.PlayerShip.PowerAvailable.ToString(",0");
 			// Energy flashes once it drops to a quarter of PowerMax or below.
-			labelP.ForeColor = Level.PlayerShip.PowerAvailable > (Level.PlayerShip.PowerMax / 4f) ? Color.White : warnColor;
+			energyLabel.ForeColor = Level.PlayerShip.PowerAvailable > (Level.PlayerShip.PowerMax / 4f) ? Color.White : warnColor;
 			
-			Label label = this.VisibleControls.First(item => item.Name == "shields remaining") as Label;
-			Label label2 = this.VisibleControls.First(item => item.Name == "hull remaining") as Label;
-			Label label3 = this.VisibleControls.First(item => item.Name == "temperature") as Label;
+			Label shieldsLabel = this.VisibleControls.First(item => item.Name == "shields remaining") as Label;
+			Label hullLabel = this.VisibleControls.First(item => item.Name == "hull remaining") as Label;
+			Label temperatureLabel = this.VisibleControls.First(item => item.Name == "temperature") as Label;
 
 			List<Shield> shields = Level.PlayerShip.GetActiveModules<Shield>();
 			// If no shield is active, or all maximums sum to zero, this divides zero by zero and
 			// shieldPC is NaN; the > 25 test is then false, so the label flashes.
 			float shieldPC = shields.Sum(shield => shield.HealthAvailable) / shields.Sum(shield => shield.HealthMax) * 100f;
-			label.Text = "Shields: " + shieldPC.ToString("0.0") + "%";
-			label.ForeColor = (shieldPC > 25f) ? Color.White : warnColor;
+			shieldsLabel.Text = "Shields: " + shieldPC.ToString("0.0") + "%";
+			shieldsLabel.ForeColor = (shieldPC > 25f) ? Color.White : warnColor;
 
 			float hullPC = (Level.PlayerShip.HullRemaining / Level.PlayerShip.HullMax) * 100f;
-			label2.Text = "Hull: " + hullPC.ToString("0.0") + "%";
-			label2.ForeColor = (hullPC > 25f) ? Color.White : warnColor;
+			hullLabel.Text = "Hull: " + hullPC.ToString("0.0") + "%";
+			hullLabel.ForeColor = (hullPC > 25f) ? Color.White : warnColor;
 
-			label3.Text = "Temperature:" + Level.PlayerShip.Temperature.ToString("0.0");
+			temperatureLabel.Text = "Temperature:" + Level.PlayerShip.Temperature.ToString("0.0");
 			
-			Label label4 = this.VisibleControls.First(item => item.Name == "Speed") as Label;
-			label4.Text = Level.PlayerShip.Velocity.Length().ToString("0.0");
+			Label speedLabel = this.VisibleControls.First(item => item.Name == "Speed") as Label;
+			speedLabel.Text = Level.PlayerShip.Velocity.Length().ToString("0.0");
 
 			// The label is only ever made visible here, never hidden again; its position is
 			// recomputed every frame so it stays centred if the viewport changes.
 			if(screen.IsGameOver) {
-				Label label5 = (VisibleControls.Find(label6 => label6.Name == "GameOver")) as Label;
+				Label gameOverLabel = VisibleControls.Find(control => control.Name == "GameOver") as Label;
 
-				Vector2 size = label5.Font.MeasureString(label5.Text);
+				Vector2 size = gameOverLabel.Font.MeasureString(gameOverLabel.Text);
 
-				label5.Position = new Vector2(
+				gameOverLabel.Position = new Vector2(
 					screen.ScreenManager.GraphicsDevice.Viewport.Width / 2 - size.X / 2f,
 					screen.ScreenManager.GraphicsDevice.Viewport.Height / 2 - size.Y / 2f);
 
-				label5.Visible = true;
+				gameOverLabel.Visible = true;
 			}
 		}
 

@@ -33,7 +33,7 @@ namespace PewPew.Guis {
 		/// Format slots run from {0} to {13} and must match, in order, the fourteen arguments
 		/// passed when shipLabel is built.
 		/// </summary>
-		private readonly string shipName = string.Concat(new string[] {
+		private readonly string shipStats = string.Concat(new string[] {
 			"{0}", System.Environment.NewLine,
 			System.Environment.NewLine,
 			"Mass: {1}", System.Environment.NewLine,
@@ -108,7 +108,7 @@ namespace PewPew.Guis {
 				Position = new Vector2(leftSide, topSide)
 			};
 
-			shipLabel.Text = string.Format(shipName, ship.Name, ship.MassTotal.ToString("0,0"), (ship.HullRemaining / ship.HullMax * 100f).ToString(",0"),
+			shipLabel.Text = string.Format(shipStats, ship.Name, ship.MassTotal.ToString("0,0"), (ship.HullRemaining / ship.HullMax * 100f).ToString(",0"),
 					ship.FuelCapacityAvailable.ToString(",0"), ship.FuelCapacityTotal.ToString(",0"), ship.CargoCapacityAvailable.ToString(",0"),
 					ship.CargoCapacityTotal.ToString(",0"), ship.TotalThrusterPower.ToString("0,0"), ship.JumpRange.ToString("0.00"), ship.RotationSpeed.ToString(",0.00"), 
 					ship.PowerMax.ToString("0,0"), ship.GetActiveModules<Generator>().Sum(x => x.PowerRechargeRate).ToString(",0"),
@@ -128,8 +128,8 @@ namespace PewPew.Guis {
 			// this. below.
 			var weaponNames = "";
 			var weapons = ship.GetActiveModules<Weapon>();
-			foreach (Weapon t in weapons) {
-				weaponNames = weaponNames + t.Name + System.Environment.NewLine;
+			foreach (Weapon weapon in weapons) {
+				weaponNames = weaponNames + weapon.Name + System.Environment.NewLine;
 			}
 
 			weaponLabel.Text = string.Format(this.weaponNames, weaponNames);
@@ -145,8 +145,8 @@ namespace PewPew.Guis {
 
 			var eqNames = "";
 			List<Equipment> equips = ship.GetActiveModules<Equipment>();
-			foreach(Equipment t in equips) {
-				eqNames = eqNames + t.Name + System.Environment.NewLine;
+			foreach(Equipment equipment in equips) {
+				eqNames = eqNames + equipment.Name + System.Environment.NewLine;
 			}
 
 			eqLabel.Text = string.Format(this.equipmentNames, eqNames);
@@ -193,7 +193,7 @@ namespace PewPew.Guis {
 
 				if (mp.Module is AmmoWeapon) {
 					AmmoWeapon ammoWeapon = mp.Module as AmmoWeapon;
-					string lb = string.Format("{0}/{1}", ammoWeapon.AmmoLoaded, ammoWeapon.AmmoCapacity);
+					string ammoText = string.Format("{0}/{1}", ammoWeapon.AmmoLoaded, ammoWeapon.AmmoCapacity);
 
 					SpriteFont font = SessionContext.Fonts[Main.Font_Small_Name];
 					// Centred horizontally on the mount and placed above it by half the module
@@ -202,8 +202,8 @@ namespace PewPew.Guis {
 						Font = SessionContext.Fonts[Main.Font_Small_Name],
 						BackColor = Color.Black,
 						ForeColor = Color.Orange,
-						Text = lb,
-						Position = ammoWeapon.ParentMount.MountPointOffset * 10f + new Vector2(ShipXOffset - font.MeasureString(lb).X / 2, ShipYOffset - ammoWeapon.Sprite.Bounds.Height / 2 - font.MeasureString(lb).Y),
+						Text = ammoText,
+						Position = ammoWeapon.ParentMount.MountPointOffset * 10f + new Vector2(ShipXOffset - font.MeasureString(ammoText).X / 2, ShipYOffset - ammoWeapon.Sprite.Bounds.Height / 2 - font.MeasureString(ammoText).Y),
 						Visible = true,
 						Name = "AmmoRemaining-" + (ammoCount++).ToString()
 					};

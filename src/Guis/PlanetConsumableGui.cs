@@ -221,13 +221,13 @@ namespace PewPew.Guis
 			
 			// The counter keeps ammo label names unique across occupied mounts.
 			int i = 0;
-			foreach (var item in Level.PlayerShip.MountPoints)
+			foreach (var mountPoint in Level.PlayerShip.MountPoints)
 			{
 				// Mounts that are empty or have no module sprite get no button or ammo label. Draw
 				// marks the empty ones with slot letters.
-				if (item.IsOccupied && item.Module.Sprite != null)
+				if (mountPoint.IsOccupied && mountPoint.Module.Sprite != null)
 				{
-					var sprite = item.Module.Sprite.Clone() as Sprite;
+					var sprite = mountPoint.Module.Sprite.Clone() as Sprite;
 					sprite.Rotation = 0f;
 					var button = new Button(sprite)
 					{
@@ -237,8 +237,8 @@ namespace PewPew.Guis
 						Text = "",
 						Visible = true,
 						Name = "Blank",
-						Position = item.MountPointOffset*10 + new Vector2(ShipXOffset, ShipYOffset),
-						Tag = item
+						Position = mountPoint.MountPointOffset*10 + new Vector2(ShipXOffset, ShipYOffset),
+						Tag = mountPoint
 					};
 
 					// The label starts hidden with the mount point as its Tag. Update finds it by
@@ -249,7 +249,7 @@ namespace PewPew.Guis
 						BackColor = Color.Black,
 						ForeColor = Color.Orange,
 						Text = string.Empty,
-						Tag = item,
+						Tag = mountPoint,
 						Visible = false,
 						Name = "AmmoRemaining-" + i++
 					};
@@ -343,16 +343,16 @@ namespace PewPew.Guis
 				if (mp != null && mp.Module is AmmoWeapon)
 				{
 					var weapon = mp.Module as AmmoWeapon;
-					string str = string.Format("{0}/{1}", weapon.AmmoLoaded, weapon.AmmoCapacity);
+					string ammoText = string.Format("{0}/{1}", weapon.AmmoLoaded, weapon.AmmoCapacity);
 					label.Visible = true;
-					label.Text = @str;
+					label.Text = ammoText;
 
 					// The count is centred on the mount and sits above the weapon sprite: half the
 					// text width to the left, and half the sprite height plus the text height
 					// upward.
 					label.Position = (weapon.ParentMount.MountPointOffset * 10) +
-					                 new Vector2(ShipXOffset - label.Font.MeasureString(str).X/2,
-					                     ShipYOffset - (weapon.Sprite.Bounds.Height/2) - label.Font.MeasureString(str).Y);
+					                 new Vector2(ShipXOffset - label.Font.MeasureString(ammoText).X/2,
+					                     ShipYOffset - (weapon.Sprite.Bounds.Height/2) - label.Font.MeasureString(ammoText).Y);
 				}
 				else
 				{

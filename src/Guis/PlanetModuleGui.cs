@@ -87,11 +87,11 @@ namespace PewPew.Guis
 			{
 				// The outline sprite is used directly, not cloned, so setting its position here
 				// changes the mount point's own sprite.
-				Sprite s = mp.MountPointOutline;
+				Sprite sprite = mp.MountPointOutline;
 				// Offsets are in ship units and scaled by 10; an offset of (2, -3) lands at (788,
 				// 245).
-				s.Position = (mp.MountPointOffset * InventoryShipScale)  + new Vector2(ShipXOffset, ShipYOffset);
-				mountPointSprites.Add(s);
+				sprite.Position = (mp.MountPointOffset * InventoryShipScale)  + new Vector2(ShipXOffset, ShipYOffset);
+				mountPointSprites.Add(sprite);
 			}
 
 			//Add button column
@@ -154,8 +154,8 @@ namespace PewPew.Guis
 			Button btn = sender as Button;
 
 			MountPoint mp = btn.Tag as MountPoint;
-			Module m = mp.Module;
-			descriptionLabel.SetText(m.StatsAndDescription);
+			Module module = mp.Module;
+			descriptionLabel.SetText(module.StatsAndDescription);
 
 			// Selling needs two clicks on the same button: the first shows details, the second
 			// sells.
@@ -163,7 +163,7 @@ namespace PewPew.Guis
 			{
 				mp.UninstallModule();
 				// Refund is truncated to int, so a price of 99 returns 79.
-				mp.ParentShip.Controller.Monies += (int)(m.Price * 0.8);//when selling an item, the refund is 80% original price
+				mp.ParentShip.Controller.Monies += (int)(module.Price * 0.8);//when selling an item, the refund is 80% original price
 				this.VisibleControls.Remove(btn);
 			}
 
@@ -173,61 +173,61 @@ namespace PewPew.Guis
 		void itemIcon_OnClicked(object sender, EventArgs e)
 		{
 			Button btn = sender as Button;
-			Module m = btn.Tag as Module;
-			if (m == null)
+			Module module = btn.Tag as Module;
+			if (module == null)
 			{
 				return;
 			}
 
 			// A clone is bought so each purchase is a separate module, never the shared store
 			// instance.
-			m = m.Clone() as Module;
+			module = module.Clone() as Module;
 
-			descriptionLabel.SetText(m.StatsAndDescription);
+			descriptionLabel.SetText(module.StatsAndDescription);
 
 			// Buying needs a second click on the same icon; each purchase resets nothing, so
 			// further clicks keep buying while money and free slots last.
 			if (lastClickedButton != null && lastClickedButton == btn)
 			{
-				if (Level.PlayerShip.Controller.Monies >= m.Price)
+				if (Level.PlayerShip.Controller.Monies >= module.Price)
 				{
 					MountPoint mp = null;
 					// Only the first free slot that accepts the type is used; with none free, no
 					// money is taken.
-					if (m is Weapon)
+					if (module is Weapon)
 					{
 						mp = Level.PlayerShip.MountPoints.Find(x => x.IsOccupied == false && x.AllowableType.HasFlag(Slot.Weapon));
 						if (mp != null)
 						{
-							mp.InstallModule(m as Weapon);
-							Level.PlayerShip.Controller.Monies -= m.Price;
+							mp.InstallModule(module as Weapon);
+							Level.PlayerShip.Controller.Monies -= module.Price;
 						}
 					}
-					else if (m is Engine)
+					else if (module is Engine)
 					{
 						mp = Level.PlayerShip.MountPoints.Find(x => x.IsOccupied == false && x.AllowableType.HasFlag(Slot.Engine));
 						if (mp != null)
 						{
-							mp.InstallModule(m as Engine);
-							Level.PlayerShip.Controller.Monies -= m.Price;
+							mp.InstallModule(module as Engine);
+							Level.PlayerShip.Controller.Monies -= module.Price;
 						}
 					}
-					else if (m is Shield)
+					else if (module is Shield)
 					{
 						mp = Level.PlayerShip.MountPoints.Find(x => x.IsOccupied == false && x.AllowableType.HasFlag(Slot.Shield));
 						if (mp != null)
 						{
-							mp.InstallModule(m as Shield);
-							Level.PlayerShip.Controller.Monies -= m.Price;
+							mp.InstallModule(module as Shield);
+							Level.PlayerShip.Controller.Monies -= module.Price;
 						}
 					}
-					else if (m is Equipment)
+					else if (module is Equipment)
 					{
 						mp = Level.PlayerShip.MountPoints.Find(x => x.IsOccupied == false && x.AllowableType.HasFlag(Slot.Equipment));
 						if (mp != null)
 						{
-							mp.InstallModule(m as Equipment);
-							Level.PlayerShip.Controller.Monies -= m.Price;
+							mp.InstallModule(module as Equipment);
+							Level.PlayerShip.Controller.Monies -= module.Price;
 						}
 					}
 
@@ -266,12 +266,12 @@ namespace PewPew.Guis
 					if (mp.Module is AmmoWeapon)
 					{
 						AmmoWeapon aw = mp.Module as AmmoWeapon;
-						string active = string.Format("{0}/{1}", aw.AmmoLoaded, aw.AmmoCapacity); 
+						string ammoText = string.Format("{0}/{1}", aw.AmmoLoaded, aw.AmmoCapacity); 
 						lbl.Visible = true;
-						lbl.Text = active;
+						lbl.Text = ammoText;
 						// Centres the text horizontally on the mount point and places it above the
 						// module sprite, at its top edge minus the text height.
-						lbl.Position = (aw.ParentMount.MountPointOffset * InventoryShipScale) + new Vector2(ShipXOffset - (lbl.Font.MeasureString(active).X / 2), ShipYOffset - (aw.Sprite.Bounds.Height / 2) - (lbl.Font.MeasureString(active).Y));
+						lbl.Position = (aw.ParentMount.MountPointOffset * InventoryShipScale) + new Vector2(ShipXOffset - (lbl.Font.MeasureString(ammoText).X / 2), ShipYOffset - (aw.Sprite.Bounds.Height / 2) - (lbl.Font.MeasureString(ammoText).Y));
 					}
 					else
 					{

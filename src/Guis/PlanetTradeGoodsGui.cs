@@ -63,13 +63,13 @@ namespace PewPew.Guis
                 Label cargoAmountLabel = new Label() { Name = item.Name + " amount", Text = PewEngine.Galaxy.Level.PlayerShip.GetGoodsCargoAmount(item).ToString(), Font = SessionContext.Fonts[PewPew.Resources.Main.Font_Small_Name], BackColor = Microsoft.Xna.Framework.Color.Black, ForeColor = Microsoft.Xna.Framework.Color.White, Visible = true };
                 // Both buttons carry the goods name as their Name. The click handlers resolve the
                 // goods from it, so it must match what TradeGoods.GetGoodsByName accepts.
-                Button buyLabel = new Button(sessionContext.Content.Load<Sprite>("Sprites\\UI\\ButtonBuy").Clone() as Sprite, string.Empty, SessionContext.Fonts[PewPew.Resources.Main.Font_Small_Name], null, null, null) { Name = item.Name, BackColor = Microsoft.Xna.Framework.Color.Black, ForeColor = Microsoft.Xna.Framework.Color.White, Visible = true };
-                Button sellLabel = new Button(sessionContext.Content.Load<Sprite>("Sprites\\UI\\ButtonBuy").Clone() as Sprite, "Sell", SessionContext.Fonts[PewPew.Resources.Main.Font_Small_Name], null, null, null) { Name = item.Name, BackColor = Microsoft.Xna.Framework.Color.Black, ForeColor = Microsoft.Xna.Framework.Color.White, Visible = true };
+                Button buyButton = new Button(sessionContext.Content.Load<Sprite>("Sprites\\UI\\ButtonBuy").Clone() as Sprite, string.Empty, SessionContext.Fonts[PewPew.Resources.Main.Font_Small_Name], null, null, null) { Name = item.Name, BackColor = Microsoft.Xna.Framework.Color.Black, ForeColor = Microsoft.Xna.Framework.Color.White, Visible = true };
+                Button sellButton = new Button(sessionContext.Content.Load<Sprite>("Sprites\\UI\\ButtonBuy").Clone() as Sprite, "Sell", SessionContext.Fonts[PewPew.Resources.Main.Font_Small_Name], null, null, null) { Name = item.Name, BackColor = Microsoft.Xna.Framework.Color.Black, ForeColor = Microsoft.Xna.Framework.Color.White, Visible = true };
 
-                buyLabel.OnClicked += new EventHandler<EventArgs>(buyButton_OnClicked);
-                sellLabel.OnClicked += new EventHandler<EventArgs>(sellButton_OnClicked);
+                buyButton.OnClicked += new EventHandler<EventArgs>(buyButton_OnClicked);
+                sellButton.OnClicked += new EventHandler<EventArgs>(sellButton_OnClicked);
 
-                listControl.AddRow(new VisibleControl[] { nameLabel, priceLabel, cargoAmountLabel, buyLabel, sellLabel });
+                listControl.AddRow(new VisibleControl[] { nameLabel, priceLabel, cargoAmountLabel, buyButton, sellButton });
             }
 
             VisibleControls.Add(monies);

@@ -42,7 +42,7 @@ namespace PewPew.Guis
             var starName = system.Star.Name;
 
             var font = SessionContext.Fonts[Resources.Main.Font_Medium_Name];
-            float timeWidth = font.MeasureString(starName).X;
+            float nameWidth = font.MeasureString(starName).X;
 
             // Four columns each take a quarter of the screen width, for example 1280 / 4 = 320
             // pixels.
@@ -56,7 +56,7 @@ namespace PewPew.Guis
                 Text = starName,
                 Visible = true,
                 Name = "StarSystemName",
-                Position = new Microsoft.Xna.Framework.Vector2(context.DrawContext.GraphicsDevice.Viewport.Width - timeWidth - 16, 16f)
+                Position = new Microsoft.Xna.Framework.Vector2(context.DrawContext.GraphicsDevice.Viewport.Width - nameWidth - 16, 16f)
             };
 
             Label infoLabel = new Label()

@@ -56,23 +56,23 @@ namespace PewPew.Scenery
         /// </summary>
         public override object Clone()
         {
-            SpaceDust _this = new SpaceDust();
+            SpaceDust clone = new SpaceDust();
 
-            _this.Name = this.Name;
-            _this.Angle = this.Angle;
-            _this.Enabled = this.Enabled;
-            _this.ParallaxLayer = this.ParallaxLayer;
-            _this.Position = this.Position;
+            clone.Name = this.Name;
+            clone.Angle = this.Angle;
+            clone.Enabled = this.Enabled;
+            clone.ParallaxLayer = this.ParallaxLayer;
+            clone.Position = this.Position;
 
             if (this.Sprites != null)
-                _this.Sprites = this.Sprites.Clone() as Asset<AnimationSet>;
+                clone.Sprites = this.Sprites.Clone() as Asset<AnimationSet>;
 
             if (this.Sound != null)
-                _this.Sound = this.Sound.Clone() as Asset<Ralvero.Common.Asset.Sound>;
+                clone.Sound = this.Sound.Clone() as Asset<Ralvero.Common.Asset.Sound>;
 
-            _this.Visible = this.Visible;
+            clone.Visible = this.Visible;
 
-            return _this;
+            return clone;
         }
 
     }

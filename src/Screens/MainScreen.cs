@@ -30,7 +30,7 @@ namespace PewPew.Screens
     {
         #region Fields
         private MainMenuGui gui;
-        private readonly List<KeyBinding> keyBidings;
+        private readonly List<KeyBinding> keyBindings;
         private Ship shipOption1, shipOption2;
         #endregion
 
@@ -40,7 +40,7 @@ namespace PewPew.Screens
         {
             TransitionOnTime = TimeSpan.FromSeconds(0.5);
             TransitionOffTime = TimeSpan.FromSeconds(0.5);
-            keyBidings = new List<KeyBinding>();
+            keyBindings = new List<KeyBinding>();
         }
         #endregion
 
@@ -66,7 +66,7 @@ namespace PewPew.Screens
             shipOption1.Position = new Vector2(ScreenManager.GraphicsDevice.Viewport.Width / 3, ScreenManager.GraphicsDevice.Viewport.Height / 2);
             shipOption2.Position = new Vector2((ScreenManager.GraphicsDevice.Viewport.Width / 3) * 2, ScreenManager.GraphicsDevice.Viewport.Height / 2);
 
-            keyBidings.Add(new KeyBinding(
+            keyBindings.Add(new KeyBinding(
                     Keys.D1,
                     onRelease: () =>
                                    {
@@ -78,7 +78,7 @@ namespace PewPew.Screens
                                               new GameplayScreen(SessionContext));
                                    }));
 
-            keyBidings.Add(new KeyBinding(Keys.D2,
+            keyBindings.Add(new KeyBinding(Keys.D2,
                     onRelease: () =>
                                    {
                                        PewEngine.Galaxy.Level.SetPlayerShip(shipOption2);
@@ -95,7 +95,7 @@ namespace PewPew.Screens
 
             gui.Update(context);
 
-            keyBidings.ForEach(binding => binding.HandleInput(context));
+            keyBindings.ForEach(binding => binding.HandleInput(context));
         }
         #endregion
 

@@ -94,47 +94,47 @@ namespace PewPew.Screens
         /// </summary>
         private void PopulateSectors()
         {
-            List<Sector> fourAroundSectors = new List<Sector>();
+            List<Sector> surroundingSectors = new List<Sector>();
             // A square of 5x5 sectors around the current sector
             // Current column
-            fourAroundSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X, CurrentSector.Coordinates.Y)));
-            fourAroundSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X, CurrentSector.Coordinates.Y + 1)));
-            fourAroundSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X, CurrentSector.Coordinates.Y - 1)));
-            fourAroundSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X, CurrentSector.Coordinates.Y + 2)));
-            fourAroundSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X, CurrentSector.Coordinates.Y - 2)));
+            surroundingSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X, CurrentSector.Coordinates.Y)));
+            surroundingSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X, CurrentSector.Coordinates.Y + 1)));
+            surroundingSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X, CurrentSector.Coordinates.Y - 1)));
+            surroundingSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X, CurrentSector.Coordinates.Y + 2)));
+            surroundingSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X, CurrentSector.Coordinates.Y - 2)));
 
             // Column X + 1
-            fourAroundSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X + 1, CurrentSector.Coordinates.Y)));
-            fourAroundSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X + 1, CurrentSector.Coordinates.Y + 1)));
-            fourAroundSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X + 1, CurrentSector.Coordinates.Y + 2)));
-            fourAroundSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X + 1, CurrentSector.Coordinates.Y - 1)));
-            fourAroundSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X + 1, CurrentSector.Coordinates.Y - 2)));
+            surroundingSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X + 1, CurrentSector.Coordinates.Y)));
+            surroundingSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X + 1, CurrentSector.Coordinates.Y + 1)));
+            surroundingSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X + 1, CurrentSector.Coordinates.Y + 2)));
+            surroundingSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X + 1, CurrentSector.Coordinates.Y - 1)));
+            surroundingSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X + 1, CurrentSector.Coordinates.Y - 2)));
 
             // Column X + 2
-            fourAroundSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X + 2, CurrentSector.Coordinates.Y)));
-            fourAroundSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X + 2, CurrentSector.Coordinates.Y + 1)));
-            fourAroundSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X + 2, CurrentSector.Coordinates.Y - 1)));
-            fourAroundSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X + 2, CurrentSector.Coordinates.Y + 2)));
-            fourAroundSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X + 2, CurrentSector.Coordinates.Y - 2)));
+            surroundingSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X + 2, CurrentSector.Coordinates.Y)));
+            surroundingSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X + 2, CurrentSector.Coordinates.Y + 1)));
+            surroundingSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X + 2, CurrentSector.Coordinates.Y - 1)));
+            surroundingSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X + 2, CurrentSector.Coordinates.Y + 2)));
+            surroundingSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X + 2, CurrentSector.Coordinates.Y - 2)));
 
             // Column X - 1
-            fourAroundSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X - 1, CurrentSector.Coordinates.Y)));
-            fourAroundSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X - 1, CurrentSector.Coordinates.Y + 1)));
-            fourAroundSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X - 1, CurrentSector.Coordinates.Y - 1)));
-            fourAroundSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X - 1, CurrentSector.Coordinates.Y + 2)));
-            fourAroundSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X - 1, CurrentSector.Coordinates.Y - 2)));
+            surroundingSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X - 1, CurrentSector.Coordinates.Y)));
+            surroundingSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X - 1, CurrentSector.Coordinates.Y + 1)));
+            surroundingSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X - 1, CurrentSector.Coordinates.Y - 1)));
+            surroundingSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X - 1, CurrentSector.Coordinates.Y + 2)));
+            surroundingSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X - 1, CurrentSector.Coordinates.Y - 2)));
 
             // Column X - 2
-            fourAroundSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X - 2, CurrentSector.Coordinates.Y)));
-            fourAroundSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X - 2, CurrentSector.Coordinates.Y + 1)));
-            fourAroundSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X - 2, CurrentSector.Coordinates.Y - 1)));
-            fourAroundSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X - 2, CurrentSector.Coordinates.Y + 2)));
-            fourAroundSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X - 2, CurrentSector.Coordinates.Y - 2)));
+            surroundingSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X - 2, CurrentSector.Coordinates.Y)));
+            surroundingSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X - 2, CurrentSector.Coordinates.Y + 1)));
+            surroundingSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X - 2, CurrentSector.Coordinates.Y - 1)));
+            surroundingSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X - 2, CurrentSector.Coordinates.Y + 2)));
+            surroundingSectors.Add(new Sector(new Point(CurrentSector.Coordinates.X - 2, CurrentSector.Coordinates.Y - 2)));
 
             // Only new sectors are generated, so moving one sector along X adds and removes a
             // single column of five rather than reloading all 25.
-            List<Sector> sectorsToGenerate = fourAroundSectors.Except(this.sectors).ToList();
-            List<Sector> sectorsToRemove = this.sectors.Except(fourAroundSectors).ToList();
+            List<Sector> sectorsToGenerate = surroundingSectors.Except(this.sectors).ToList();
+            List<Sector> sectorsToRemove = this.sectors.Except(surroundingSectors).ToList();
             // Systems are collected before the stale sectors are removed; the reverse loop below
             // then prunes any system whose parent sector is no longer listed.
             sectorsToGenerate.ForEach(item => starSystems.AddRange(item.GetAllSystems()));
@@ -231,12 +231,12 @@ namespace PewPew.Screens
                 {
                     // Squared distance is enough to compare distances and avoids a square root;
                     // the search covers only stars in the current sector.
-                    float mouseToPointDistance = Vector2.DistanceSquared(system.Position, cameraLocation);
+                    float distanceSquared = Vector2.DistanceSquared(system.Position, cameraLocation);
                     
-                    if (mouseToPointDistance < shortestDistance)
+                    if (distanceSquared < shortestDistance)
                     {
                         closestSystem = system;
-                        shortestDistance = mouseToPointDistance;
+                        shortestDistance = distanceSquared;
                     }
                 }
 

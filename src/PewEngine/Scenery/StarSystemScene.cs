@@ -167,23 +167,23 @@ namespace PewEngine.Scenery
             int x = (int)context.Camera.Position.X / width;
             int y = (int)context.Camera.Position.Y / height;
 
-            List<Rectangle> list = new List<Rectangle>();
+            List<Rectangle> aroundCamera = new List<Rectangle>();
             // The 3x3 block of cells centred on the camera's cell.
-            list.Add(new Rectangle(x * width, y * height, width, height)); //Middle
-            list.Add(new Rectangle((x + 1) * width, y * height, width, height)); //Right
-            list.Add(new Rectangle((x + 1) * width, (y - 1) * height, width, height)); //Right above
-            list.Add(new Rectangle((x + 1) * width, (y + 1) * height, width, height)); //Right below
-            list.Add(new Rectangle((x - 1) * width, y * height, width, height)); //Left
-            list.Add(new Rectangle((x - 1) * width, (y - 1) * height, width, height)); //Left above
-            list.Add(new Rectangle((x - 1) * width, (y + 1) * height, width, height)); //Left below
-            list.Add(new Rectangle(x * width, (y - 1) * height, width, height)); //Above
-            list.Add(new Rectangle(x * width, (y + 1) * height, width, height)); //Below       
+            aroundCamera.Add(new Rectangle(x * width, y * height, width, height)); //Middle
+            aroundCamera.Add(new Rectangle((x + 1) * width, y * height, width, height)); //Right
+            aroundCamera.Add(new Rectangle((x + 1) * width, (y - 1) * height, width, height)); //Right above
+            aroundCamera.Add(new Rectangle((x + 1) * width, (y + 1) * height, width, height)); //Right below
+            aroundCamera.Add(new Rectangle((x - 1) * width, y * height, width, height)); //Left
+            aroundCamera.Add(new Rectangle((x - 1) * width, (y - 1) * height, width, height)); //Left above
+            aroundCamera.Add(new Rectangle((x - 1) * width, (y + 1) * height, width, height)); //Left below
+            aroundCamera.Add(new Rectangle(x * width, (y - 1) * height, width, height)); //Above
+            aroundCamera.Add(new Rectangle(x * width, (y + 1) * height, width, height)); //Below       
             
             //Find the areas where we need to generate more space dust
-            List<Rectangle> newAreas = list.Except(this.displayAreas).ToList();
+            List<Rectangle> newAreas = aroundCamera.Except(this.displayAreas).ToList();
 
             //Find the areas that are no longer needed
-            List<Rectangle> redundantAreas = this.displayAreas.Except(list).ToList();
+            List<Rectangle> redundantAreas = this.displayAreas.Except(aroundCamera).ToList();
 
             //Everything else is already have space dust in it
             if (newAreas.Count > 0 || redundantAreas.Count > 0)
