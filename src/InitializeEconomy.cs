@@ -11,8 +11,7 @@ namespace PewPew
 		/// </summary>
 		public static void Initialize(ContentManager content)
 		{
-			List<Goods> g = new List<Goods>(content.Load<List<Goods>>("Game\\Economy\\TradeGoods"));
-			TradeGoods.InitializeTradeGoods(g);
+			TradeGoods.InitializeTradeGoods(new List<Goods>(content.Load<List<Goods>>("Game\\Economy\\TradeGoods")));
 		}
 	}
 }

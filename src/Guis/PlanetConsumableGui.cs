@@ -312,8 +312,7 @@ namespace PewPew.Guis
 							// group.
 							while (wpn.AmmoAvailable > 0  && soldInGroupsOf > 0 && Level.PlayerShip.Controller.Monies >= roundPrice)
 							{
-								var amountLoaded = wpn.LoadAmmo(projectile);
-								if (amountLoaded)
+								if (wpn.LoadAmmo(projectile))
 								{
 									Level.PlayerShip.Controller.Monies -= roundPrice;
 								}

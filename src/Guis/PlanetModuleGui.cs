@@ -199,7 +199,7 @@ namespace PewPew.Guis
 						mp = Level.PlayerShip.MountPoints.Find(x => x.IsOccupied == false && x.AllowableType.HasFlag(Slot.Weapon));
 						if (mp != null)
 						{
-							mp.InstallModule(module as Weapon);
+							mp.InstallModule(module);
 							Level.PlayerShip.Controller.Monies -= module.Price;
 						}
 					}
@@ -208,7 +208,7 @@ namespace PewPew.Guis
 						mp = Level.PlayerShip.MountPoints.Find(x => x.IsOccupied == false && x.AllowableType.HasFlag(Slot.Engine));
 						if (mp != null)
 						{
-							mp.InstallModule(module as Engine);
+							mp.InstallModule(module);
 							Level.PlayerShip.Controller.Monies -= module.Price;
 						}
 					}
@@ -217,7 +217,7 @@ namespace PewPew.Guis
 						mp = Level.PlayerShip.MountPoints.Find(x => x.IsOccupied == false && x.AllowableType.HasFlag(Slot.Shield));
 						if (mp != null)
 						{
-							mp.InstallModule(module as Shield);
+							mp.InstallModule(module);
 							Level.PlayerShip.Controller.Monies -= module.Price;
 						}
 					}
@@ -226,7 +226,7 @@ namespace PewPew.Guis
 						mp = Level.PlayerShip.MountPoints.Find(x => x.IsOccupied == false && x.AllowableType.HasFlag(Slot.Equipment));
 						if (mp != null)
 						{
-							mp.InstallModule(module as Equipment);
+							mp.InstallModule(module);
 							Level.PlayerShip.Controller.Monies -= module.Price;
 						}
 					}
@@ -236,7 +236,7 @@ namespace PewPew.Guis
 					{
 						// Unlike the buttons built in Reset, this sprite is not cloned, so zeroing
 						// its rotation affects the fitted module's sprite.
-						Sprite sprite = mp.Module.Sprite as Sprite;
+						Sprite sprite = mp.Module.Sprite;
 						sprite.Rotation = 0;
 
 						Button mpBtn = new Button(sprite) { Font = SessionContext.Fonts[Resources.Main.Font_Small_Name], BackColor = Color.Black, ForeColor = Color.White, Text = "", Visible = false, Name = "Blank", Position = mp.MountPointOffset * InventoryShipScale + new Vector2(ShipXOffset, ShipYOffset), Tag = mp };

@@ -200,7 +200,7 @@ namespace PewPew.Guis {
 			};
 
 			cheat.OnClicked += cheat_OnClicked;
-			buyButton.OnClicked += new EventHandler<EventArgs>(buyButton_OnClicked);
+			buyButton.OnClicked += buyButton_OnClicked;
 	
 			this.VisibleControls.Add(cheat);
 			this.VisibleControls.Add(buyButton);
@@ -284,13 +284,11 @@ namespace PewPew.Guis {
 		/// </summary>
 		private double GetTradeInPrice(Ship ship) {
 			//Cost of new ship - 50 % of current ship - max hull - remaining hull * CostToRepair1HullPoint - 80 % of installed modules
-			var tradeInPrice = ship.Price
+			return ship.Price
 				- Level.PlayerShip.Price*0.5
 				- Level.PlayerShip.HullMax
 				- (Level.PlayerShip.HullRemaining)*CostToRepair1HullPoint
 				- Level.PlayerShip.MountPoints.FindAll(mp => mp.IsOccupied).Sum(mp => mp.Module.Price*0.8);
-	
-			return tradeInPrice;	
 		}
 
 

@@ -66,8 +66,8 @@ namespace PewPew.Guis
                 Button buyButton = new Button(sessionContext.Content.Load<Sprite>("Sprites\\UI\\ButtonBuy").Clone() as Sprite, string.Empty, SessionContext.Fonts[PewPew.Resources.Main.Font_Small_Name], null, null, null) { Name = item.Name, BackColor = Microsoft.Xna.Framework.Color.Black, ForeColor = Microsoft.Xna.Framework.Color.White, Visible = true };
                 Button sellButton = new Button(sessionContext.Content.Load<Sprite>("Sprites\\UI\\ButtonBuy").Clone() as Sprite, "Sell", SessionContext.Fonts[PewPew.Resources.Main.Font_Small_Name], null, null, null) { Name = item.Name, BackColor = Microsoft.Xna.Framework.Color.Black, ForeColor = Microsoft.Xna.Framework.Color.White, Visible = true };
 
-                buyButton.OnClicked += new EventHandler<EventArgs>(buyButton_OnClicked);
-                sellButton.OnClicked += new EventHandler<EventArgs>(sellButton_OnClicked);
+                buyButton.OnClicked += buyButton_OnClicked;
+                sellButton.OnClicked += sellButton_OnClicked;
 
                 listControl.AddRow(new VisibleControl[] { nameLabel, priceLabel, cargoAmountLabel, buyButton, sellButton });
             }

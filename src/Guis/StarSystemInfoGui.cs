@@ -85,46 +85,42 @@ namespace PewPew.Guis
             {
                 // A heading, a blank line, then one item name per line. An empty list leaves only
                 // the heading.
-                var majorExport1 = "Major Export" + Environment.NewLine + Environment.NewLine + string.Join(Environment.NewLine, system.MajorExports.Select(x => x.Name));
                 Label majorExport = new Label()
                 {
                     Font = SessionContext.Fonts[Resources.Main.Font_Small_Name],
                     BackColor = Microsoft.Xna.Framework.Color.Black,
                     ForeColor = Microsoft.Xna.Framework.Color.White,
-                    Text = majorExport1,
+                    Text = "Major Export" + Environment.NewLine + Environment.NewLine + string.Join(Environment.NewLine, system.MajorExports.Select(x => x.Name)),
                     Visible = true,
                     Name = "MajorExport",
                 };
 
-                var minorExport1 = "Minor Export" + Environment.NewLine + Environment.NewLine + string.Join(Environment.NewLine, system.MinorExports.Select(x => x.Name));
                 Label minorExport = new Label()
                 {
                     Font = SessionContext.Fonts[Resources.Main.Font_Small_Name],
                     BackColor = Microsoft.Xna.Framework.Color.Black,
                     ForeColor = Microsoft.Xna.Framework.Color.White,
-                    Text = minorExport1,
+                    Text = "Minor Export" + Environment.NewLine + Environment.NewLine + string.Join(Environment.NewLine, system.MinorExports.Select(x => x.Name)),
                     Visible = true,
                     Name = "MinorExport",
                 };
 
-                var majorImport1 = "Major Import" + Environment.NewLine + Environment.NewLine + string.Join(Environment.NewLine, system.MajorImports.Select(x => x.Name));
                 Label majorImport = new Label()
                 {
                     Font = SessionContext.Fonts[Resources.Main.Font_Small_Name],
                     BackColor = Microsoft.Xna.Framework.Color.Black,
                     ForeColor = Microsoft.Xna.Framework.Color.White,
-                    Text = majorImport1,
+                    Text = "Major Import" + Environment.NewLine + Environment.NewLine + string.Join(Environment.NewLine, system.MajorImports.Select(x => x.Name)),
                     Visible = true,
                     Name = "MajorImport",
                 };
 
-                var minorImport1 = "Minor Import" + Environment.NewLine + Environment.NewLine + string.Join(Environment.NewLine, system.MinorImports.Select(x => x.Name));
                 Label minorImport = new Label()
                 {
                     Font = SessionContext.Fonts[Resources.Main.Font_Small_Name],
                     BackColor = Microsoft.Xna.Framework.Color.Black,
                     ForeColor = Microsoft.Xna.Framework.Color.White,
-                    Text = minorImport1,
+                    Text = "Minor Import" + Environment.NewLine + Environment.NewLine + string.Join(Environment.NewLine, system.MinorImports.Select(x => x.Name)),
                     Visible = true,
                     Name = "MinorImport",
                 };
@@ -147,11 +143,10 @@ namespace PewPew.Guis
 
             var position = new Microsoft.Xna.Framework.Vector2(150, context.DrawContext.GraphicsDevice.Viewport.Height / 4);
 
-            // The content must be loaded before Sprite is read and cast to an AnimationSet below.
+            // The content must be loaded before Sprite is read below.
             InitializeGalaxy.LoadContent(system.Star, context);
 
-            var animationSetStar = system.Star.Sprite as Ralvero.Common.Asset.AnimationSet;
-            var spriteStar = animationSetStar.GetAnimationByName("Default").CurrentSpriteFrame;
+            var spriteStar = system.Star.Sprite.GetAnimationByName("Default").CurrentSpriteFrame;
             Button buttonStar = new Button(spriteStar);
             spriteStar.Position = new Microsoft.Xna.Framework.Vector2(offset, context.DrawContext.GraphicsDevice.Viewport.Height / 5);
             VisibleControls.Add(buttonStar);
@@ -162,8 +157,7 @@ namespace PewPew.Guis
                 // sprite.
                 InitializeGalaxy.LoadContent(planet, context);
 
-                var animationSet = planet.Sprite as Ralvero.Common.Asset.AnimationSet;
-                var sprite = animationSet.GetAnimationByName("Icon").CurrentSpriteFrame;
+                var sprite = planet.Sprite.GetAnimationByName("Icon").CurrentSpriteFrame;
                 // The position moves forward both before and after each button is placed, so
                 // neighbouring icons are two steps apart. For example, width 64 and origin X 32
                 // give a step of 37, so icons sit 74 apart.

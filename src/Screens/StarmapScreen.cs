@@ -74,7 +74,7 @@ namespace PewPew.Screens
             this.cursor = context.Content.Load<Sprite>("Sprites\\MapCursor");
             this.Camera = new Camera2d(context.DrawContext.GraphicsDevice.Viewport);
             this.Camera.Position = Vector2.Zero;
-            this.Camera.LookAt(new Vector2(this.ship.Location.System.Position.X, this.ship.Location.System.Position.Y));
+            this.Camera.LookAt(this.ship.Location.System.Position);
 
             this.sectors = new List<Sector>();
             this.starSystems = new List<StarSystem>();
